@@ -322,9 +322,9 @@ namespace PelvoZa.libSvMassDataReport.Reports
                 districtList.Add(districtLabel);
             }
             // Index 0 is the blank entry, which CanGenerateReport rejects. District 1 is
-            // preselected only when the plan has more than one district.
+            // preselected whenever the plan has one.
             districtSelectedIndex = 0;
-            if (planDistrictCount > 1) { districtSelectedIndex = 1; } // Select the first valid district
+            if (planDistrictCount > 0) { districtSelectedIndex = 1; } // Select the first valid district
         }
 
         private void BuildReportSelectorList()
@@ -458,12 +458,11 @@ namespace PelvoZa.libSvMassDataReport.Reports
                                     else { percent = "Error"; };
                                 }
 
-                                // The indent level is clamped to 0..30 so it always indexes
-                                // spaceArray, which holds 30 strings of 0 to 29 spaces. A level of
-                                // 30 or more throws on lookup, since index 30 does not exist.
+                                // The indent level is clamped to 0..29 so it always indexes
+                                // spaceArray, which holds 30 strings of 0 to 29 spaces.
                                 int mylevel = item.Value.dict.Value.level;
                                 if (mylevel < 0) mylevel = 0;
-                                if (mylevel > 30) mylevel = 30;
+                                if (mylevel > 29) mylevel = 29;
 
                                 string mySpace = spaceArray[mylevel];
                                 ACSDistrictSummaryReportRow tmpDetail = new ACSDistrictSummaryReportRow();

@@ -98,6 +98,16 @@ namespace PelvoZa.libSvMassDataReport.Tests
         }
 
         [Fact]
+        public void OpenWithOneDistrictSelectsIt()
+        {
+            SaveSnapshot(District1);
+            ACSDistrictSummary summary = Open();
+
+            Assert.Equal(1, summary.districtSelectedIndex);
+            Assert.True(summary.CmdACSDistrictSummary.CanExecute(null));
+        }
+
+        [Fact]
         public void OpenWithoutSnapshotKeepsDefinitions()
         {
             ACSDistrictSummary summary = Open();
