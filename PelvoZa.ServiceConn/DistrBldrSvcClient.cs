@@ -37,6 +37,8 @@ namespace PelvoZa.ServiceConn.DistrBldrSvcRef
         public static readonly Uri EndpointAddress = new Uri(XDocument.Load(Path.Combine(AppContext.BaseDirectory, "ServiceReferences.ClientConfig"))
             .Descendants("endpoint").First().Attribute("address").Value);
 
+        private static readonly HttpClient Http = new HttpClient();
+
         public event EventHandler<GetACSReportDefinitionCompletedEventArgs> GetACSReportDefinitionCompleted;
         public event EventHandler<GetACSDistrictDataSummaryCompletedEventArgs> GetACSDistrictDataSummaryCompleted;
 
@@ -59,11 +61,8 @@ namespace PelvoZa.ServiceConn.DistrBldrSvcRef
             Exception error = null;
             try
             {
-                using (HttpClient http = new HttpClient())
-                {
-                    HttpResponseMessage response = await http.PostAsJsonAsync(new Uri(EndpointAddress, operation), request).ConfigureAwait(false);
-                    result = await response.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<T>().ConfigureAwait(false);
-                }
+                HttpResponseMessage response = await Http.PostAsJsonAsync(new Uri(EndpointAddress, operation), request).ConfigureAwait(false);
+                result = await response.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<T>().ConfigureAwait(false);
             }
             catch (Exception e)
             {
