@@ -67,14 +67,14 @@ namespace PelvoZa.libSvMassDataReport.Reports
                         rowItems = new ACSDistrictSummarySectionLayoutRowItems();
                         rowItems.rowsDataGrid.ItemsSource = currentRowList;
                         printPage.Children.Add(rowItems);
-                        // Rows are estimated at 25 units each rather than measured; when space
-                        // runs out the row just added is removed and printing resumes from it on
-                        // the next sheet.
+                        // Rows are estimated at 25 units each rather than measured; when less
+                        // than a row's space is left the row just added is removed and printing
+                        // resumes from it on the next sheet.
                         while (sectionItemRowIndex < sectionList[sectionItemIndex].dataList.Count)
                         {
                             currentRowList.Add(sectionList[sectionItemIndex].dataList[sectionItemRowIndex]);
 
-                            if (yPos <= 0)
+                            if (yPos < 25)
                             {
                                 currentRowList.RemoveAt(currentRowIndex);
                                 pe.HasMorePages = true;

@@ -227,6 +227,9 @@ namespace PelvoZa.libSvMassDataReport.Tests
             IEnumerable<string> printed = lines.Where(line => !line.StartsWith("page")).Select(line => line.Split(" | ")[0]);
             Assert.Equal(sections.SelectMany(section => section.dataList).Select(row => row.header), printed);
             Assert.Equal(new[] { "page 1", "page 2", "page 3" }, lines.Where(line => line.StartsWith("page")));
+            // A sheet of 1056 holds 42 rows of 25, and no row is placed past its bottom.
+            Assert.Equal(new[] { 41, 42, 7 }, _output.ToString().Split("page ", StringSplitOptions.RemoveEmptyEntries)
+                .Select(page => page.Split('\n', StringSplitOptions.RemoveEmptyEntries).Length - 1));
         }
     }
 }
