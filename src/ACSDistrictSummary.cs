@@ -51,7 +51,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
             try
             {
                 // This flag blocks a second request through CanGenerateReport until the callback
-                // clears it.
+                // clears it, or the catch below when the request cannot be sent.
                 isACSDistrictDataSummaryGenerating = true;
                 this.ACSDistrictSummaryReportSections.Clear();
 
@@ -64,6 +64,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
             }
             catch (Exception e)
             {
+                isACSDistrictDataSummaryGenerating = false;
                 Log.HandleInternalError("GetACSDistrictDataSummary - unable to generate report: " + e.ToString());
             }
         }
@@ -80,7 +81,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
             if (Log.HandleException(args.Error)) { return; }
             if (null == args.Result)
             {
-                MessageBox.Show("Error getting ACS District Summary Report  " + args.Error.Message.ToString());
+                MessageBox.Show("Error getting ACS District Summary Report  " + args.Error?.Message.ToString());
                 return;
             }
             // A server-side error message is reported and stops loading even when a result object
@@ -250,7 +251,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                 if (Log.HandleException(args.Error)) { return; }
                 if (null == args.Result)
                 {
-                    MessageBox.Show("Error getting ACS District Summary Report Definition " + args.Error.Message.ToString());
+                    MessageBox.Show("Error getting ACS District Summary Report Definition " + args.Error?.Message.ToString());
                     return;
                 }
                 if (Log.HandleServerError("GetACSReportDefinitionCompleted", args.Result.errorMessage)) { return; }
