@@ -431,7 +431,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                                 .Select(e => new { dict = e.dict, dat = e.dat })
                                 .ToDictionary(k => k.dict.Key);
                               
-                            float stateWideCount = 0, itemCount = 0;
+                            float parentCount = 0, itemCount = 0;
                             
                             foreach (var item in joinedRows)
                             {
@@ -444,17 +444,16 @@ namespace PelvoZa.libSvMassDataReport.Reports
                                 {
                                     // The parent row must be in the same table's joined rows,
                                     // otherwise First() throws. The percentage is this row's value
-                                    // over its parent row's value in this district, even though
-                                    // the variable is named stateWideCount.
+                                    // over its parent row's value in this district.
                                     string itemParentStr = joinedRows.Where(row => row.Key == parentID).First().Value.dat.dataValue;
                                     bool parseItem = float.TryParse(itemStr, out itemCount);
-                                    bool parseTotal = float.TryParse(itemParentStr, out stateWideCount);
+                                    bool parseTotal = float.TryParse(itemParentStr, out parentCount);
                                     if (parseItem && parseTotal)
                                     {
                                         // Example: item 250 with parent 1000 gives "25%". A zero
                                         // parent gives float infinity or NaN instead of an
                                         // exception, and that is formatted as it stands.
-                                        percent = string.Format("{0:0%}", itemCount / stateWideCount);
+                                        percent = string.Format("{0:0%}", itemCount / parentCount);
                                     }
                                     else { percent = "Error"; };
                                 }
