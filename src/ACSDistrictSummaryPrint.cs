@@ -25,8 +25,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
             pd.PrintPage += (s, pe) =>
             {
                 var printPage = new StackPanel();
-                // yPos is the space left on the sheet.
-                double yPos = pe.PrintableArea.Height;
+                double spaceLeft = pe.PrintableArea.Height;
                 bool quitPrint = false;
                 ACSDistrictSummarySectionLayoutHeader header;
                 ACSDistrictSummarySectionLayoutRowItems rowItems;
@@ -46,7 +45,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                         printPage.Measure(new System.Windows.Size(pe.PrintableArea.Width, double.PositiveInfinity));
                         // A header that does not fit moves to the next sheet, unless it is alone
                         // on the page, so an oversized header cannot loop forever.
-                        if (header.headBorder.DesiredSize.Height > yPos && printPage.Children.Count > 1)
+                        if (header.headBorder.DesiredSize.Height > spaceLeft && printPage.Children.Count > 1)
                         {
                             printPage.Children.Remove(header);
                             pe.HasMorePages = true;
@@ -54,7 +53,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                         }
 
                         // Space left is recomputed from everything measured on the page so far.
-                        yPos = pe.PrintableArea.Height - printPage.DesiredSize.Height;
+                        spaceLeft = pe.PrintableArea.Height - printPage.DesiredSize.Height;
 
                         buildingHeader = false;
                         currentRowList = new ObservableCollection<ACSDistrictSummaryReportRow>();
@@ -74,7 +73,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                         {
                             currentRowList.Add(sectionList[sectionItemIndex].dataList[sectionItemRowIndex]);
 
-                            if (yPos < 25)
+                            if (spaceLeft < 25)
                             {
                                 currentRowList.RemoveAt(currentRowIndex);
                                 pe.HasMorePages = true;
@@ -84,7 +83,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
 
                             currentRowIndex++;
                             sectionItemRowIndex++;
-                            yPos = yPos - 25;
+                            spaceLeft = spaceLeft - 25;
                         }
 
                         // Only a fully printed section advances to the next header.
