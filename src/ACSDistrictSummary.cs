@@ -81,7 +81,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
             if (Log.HandleException(args.Error)) { return; }
             if (null == args.Result)
             {
-                MessageBox.Show("Error getting ACS District Summary Report  " + args.Error?.Message.ToString());
+                MessageBox.Show("Error getting ACS District Summary Report  " + args.Error?.Message);
                 return;
             }
             // A server-side error message is reported and stops loading even when a result object
@@ -251,7 +251,7 @@ namespace PelvoZa.libSvMassDataReport.Reports
                 if (Log.HandleException(args.Error)) { return; }
                 if (null == args.Result)
                 {
-                    MessageBox.Show("Error getting ACS District Summary Report Definition " + args.Error?.Message.ToString());
+                    MessageBox.Show("Error getting ACS District Summary Report Definition " + args.Error?.Message);
                     return;
                 }
                 if (Log.HandleServerError("GetACSReportDefinitionCompleted", args.Result.errorMessage)) { return; }
@@ -428,7 +428,6 @@ namespace PelvoZa.libSvMassDataReport.Reports
                             var joinedRows = dataRows.Join(acsDictionary, dat => dat.dictionaryID, dict => dict.Key,
                                     (dat, dict) => new { dat = dat, dict = dict })
                                 .Where(e => e.dict.Value.tableID == subTbl.tblID)
-                                .Select(e => new { dict = e.dict, dat = e.dat })
                                 .ToDictionary(k => k.dict.Key);
                               
                             float parentCount = 0, itemCount = 0;
